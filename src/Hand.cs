@@ -76,7 +76,7 @@ namespace AnalogClock
 
         #region "Properties"
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        GraphicsPath IElement.BasePath
+        public GraphicsPath BasePath
         {
             get { return _basePath; }
         }
@@ -442,7 +442,7 @@ namespace AnalogClock
             Paint(e);
         }
 
-        void IElement.UpdateBasePath()
+        public void UpdateBasePath()
         {
             // The base path is rebuilt in the current style first, because RotateHand copies it
             // and throws when it is empty.
@@ -534,5 +534,20 @@ namespace AnalogClock
             path.CloseAllFigures();
         }
 
+        private void ToPointed()
+        {
+            GraphicsPath path = BasePath;
+            // The outline has the hand's width at the pivot and along the tail, and narrows from
+            // the pivot to a point at the tip, straight up from the pivot as in ToRegular.
+            float half = _width / 2f;
+            PointF p = PivotalPoint;
+            path.Reset();
+            path.AddPolygon(new PointF[] {
+                new PointF(p.X, p.Y - PrimeLength),
+                new PointF(p.X + half, p.Y),
+                new PointF(p.X + half, p.Y + TailLength),
+                new PointF(p.X - half, p.Y + TailLength),
+                new PointF(p.X - half, p.Y) });
+        }
     }
 }
