@@ -16,10 +16,9 @@ namespace AnalogClock
 		FixedSingle = 2,
 		RoundFrame = 4,
 		/// <summary>
-		/// This equals Round | FixedSingle (1 | 2 + 4 is not involved). It is written as the
-		/// literal 5 but behaves as that combination under Flags.
+		/// This equals Round | FixedSingle (1 | 2; 4 is not involved).
 		/// </summary>
-		RoundFixedSingle = 5,
+		RoundFixedSingle = Round | FixedSingle,
 		/// <summary>
 		/// Combined value 6.
 		/// </summary>

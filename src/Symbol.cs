@@ -306,11 +306,11 @@ namespace AnalogClock
             }
         }
         /// <summary>
-        /// Requires Parent to be set. Symbols.Paint assigns it on the first paint, so changing a
-        /// property before that point throws NullReferenceException.
+        /// Tells the parent, which Symbols.Paint assigns on the first paint. A change made before
+        /// that point is kept and shows when the symbol is first painted.
         /// </summary>
         protected virtual void OnPropertyChanged(PropertyChangedEventArgs e)
-        { _parent.OnElementPropertyChanged(this, e); }
+        { _parent?.OnElementPropertyChanged(this, e); }
         #endregion
         #region IDisposable Support
         bool disposedValue;
