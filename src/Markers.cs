@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Runtime.CompilerServices;
 
 namespace AnalogClock
 {
@@ -60,7 +59,7 @@ namespace AnalogClock
 
         void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            PropertyChanged?.Invoke(RuntimeHelpers.GetObjectValue(sender), e);
+            PropertyChanged?.Invoke(sender, e);
         }
 
         public void Dispose()
