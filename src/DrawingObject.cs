@@ -21,7 +21,7 @@ namespace AnalogClock
         private float _penWidth;
 
         [Description("Indicates the drawing object (Pen or Brush) for the element."),
-        DefaultValue(typeof(System.Windows.Forms.DrawMode), "Brush")]
+        DefaultValue(typeof(DrawObject), "Brush")]
         public DrawObject DrawObject
         {
             get { return _drawObject; }

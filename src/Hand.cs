@@ -185,9 +185,7 @@ namespace AnalogClock
                     if (Enum.IsDefined(typeof(SmoothMode), value))
                     {
                         _smoothMode = value;
-                        // The event name differs from the property name, so handlers that match on
-                        // "SmoothMode" will not see this change.
-                        OnPropertyChanged(new PropertyChangedEventArgs("SmoothingMode"));
+                        OnPropertyChanged(new PropertyChangedEventArgs(nameof(SmoothMode)));
                     }
                     else
                     {
@@ -214,9 +212,7 @@ namespace AnalogClock
                     _tailRelativeLength = value;
                     UpdateBasePath();
 
-                    // The event reports "RelativeTailLength", not the property name
-                    // TailRelativeLength, and handlers must match that text.
-                    OnPropertyChanged(new PropertyChangedEventArgs("RelativeTailLength"));
+                    OnPropertyChanged(new PropertyChangedEventArgs(nameof(TailRelativeLength)));
                 }
             }
         }

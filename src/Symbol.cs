@@ -50,9 +50,7 @@ namespace AnalogClock
 			DefaultValue(""), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)
 		]
 		public string Text { get { return _text; }
-			// Throws NullReferenceException if _text is null, which the custom constructor allows
-			// when it is passed a null text.
-			set { if (!_text.Equals(value))
+			set { if (!string.Equals(_text, value))
                 { _text = value; OnPropertyChanged(new PropertyChangedEventArgs("Text")); } } }
         /// <summary>
         /// Gets or sets this symbol's color.
@@ -232,7 +230,7 @@ namespace AnalogClock
         /// Use this constructor to create a numeric symbol, printed in a vertical position.
         /// </summary>
         public Symbol(float clockRadius, float relativeRadius, float angle, int index, Point offset)
-                    : this(angle, numerics[index], new Font("Engravers MT", 9.75f, FontStyle.Bold), Color.Black, offset, index, true, true, SymbolStyle.Numeric, clockRadius, relativeRadius, TextRenderingHint.SystemDefault) { }
+                    : this(angle, numerics[index], null, Color.Black, offset, index, true, true, SymbolStyle.Numeric, clockRadius, relativeRadius, TextRenderingHint.SystemDefault) { }
         /// <summary>
         /// Use this constructor to create a symbol with custom parameters.
         /// </summary>
