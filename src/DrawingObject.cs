@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using System.Diagnostics;
 
-using Microsoft.VisualBasic.CompilerServices;
-
 namespace AnalogClock
 {
 
@@ -192,10 +190,8 @@ namespace AnalogClock
             {
                 throw new ArgumentException("Invalid property value entry.");
             }
-            // The enum goes through an integer conversion before the cast, and the constructor
-            // does not validate it, so the value is stored as given.
-            DrawingObject obj = new DrawingObject((DrawObject)Conversions.ToInteger(drawObjectValue), Convert.ToSingle(penWidthValue));
-            return obj;
+            // The constructor does not validate the enum, so the value is stored as given.
+            return new DrawingObject((DrawObject)drawObjectValue, (float)penWidthValue);
         }
 
         public override bool GetCreateInstanceSupported(ITypeDescriptorContext context)

@@ -2,9 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing.Drawing2D;
 using System.Drawing;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using Microsoft.VisualBasic.CompilerServices;
 using System.Reflection;
 using System.ComponentModel.Design.Serialization;
 using System.ComponentModel.Design;
@@ -395,7 +393,7 @@ namespace AnalogClock
                     // For example, the symbol for 3 displays as "Symbol: {3}".
                     return "Symbol: {" + symbol.Text + "}"; }
             }
-            return base.ConvertTo(context, culture, RuntimeHelpers.GetObjectValue(value), destinationType);
+            return base.ConvertTo(context, culture, value, destinationType);
         }
     }
 }

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing.Design;
 using System.Drawing;
-using System.Runtime.CompilerServices;
 using System.Drawing.Drawing2D;
 
 namespace AnalogClock
@@ -104,7 +103,7 @@ namespace AnalogClock
             (object sender, PropertyChangedEventArgs e)
         {
             if ( (PropertyChanged != null))
-            { PropertyChanged(RuntimeHelpers.GetObjectValue(sender), e); }
+            { PropertyChanged(sender, e); }
         }
         #endregion
         #region IDisposable Support

@@ -3,7 +3,6 @@ using System.ComponentModel.Design.Serialization;
 using System.ComponentModel.Design;
 using System.ComponentModel;
 using System.Drawing.Text;
-using System.Runtime.CompilerServices;
 
 namespace AnalogClock
 {
@@ -27,17 +26,17 @@ namespace AnalogClock
                 {
                     var bigMarkers = (BigMarkers)value;
                     // Shows only the item count, for example "{12}" for the symbols collection.
-                    return "{" + Microsoft.VisualBasic.CompilerServices.Conversions.ToString(bigMarkers.Items.Length) + "}";
+                    return "{" + bigMarkers.Items.Length + "}";
                 }
                 if ((value is SmallMarkers))
                 {
                     var smallMarkers = (SmallMarkers)value;
-                    return "{" + Microsoft.VisualBasic.CompilerServices.Conversions.ToString(smallMarkers.Items.Length) + "}";
+                    return "{" + smallMarkers.Items.Length + "}";
                 }
                 if ((value is Symbols))
                 {
                     var symbols = (Symbols)value;
-                    return "{" + Microsoft.VisualBasic.CompilerServices.Conversions.ToString(symbols.Items.Length) + "}";
+                    return "{" + symbols.Items.Length + "}";
                 }
                 if ((value is Hand))
                 {
@@ -52,7 +51,7 @@ namespace AnalogClock
                 }
             }
             // Types not listed here fall through to the base ExpandableObjectConverter conversion.
-            return base.ConvertTo(context, culture, RuntimeHelpers.GetObjectValue(value), destinationType);
+            return base.ConvertTo(context, culture, value, destinationType);
         }
     }
 }
