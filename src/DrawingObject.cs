@@ -118,7 +118,7 @@ namespace AnalogClock
         {
             // InstanceDescriptor is accepted on top of what the base converter supports, so the
             // designer can write the value into code as a constructor call.
-            if (destinationType != typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor) && !base.CanConvertTo(context, destinationType))
+            if (destinationType != typeof(InstanceDescriptor) && !base.CanConvertTo(context, destinationType))
             {
                 return false;
             }
@@ -159,7 +159,7 @@ namespace AnalogClock
 
                     // to InstanceDescriptor
                 }
-                else if (destinationType == typeof(System.ComponentModel.Design.Serialization.InstanceDescriptor))
+                else if (destinationType == typeof(InstanceDescriptor))
                 {
                     // The designer emits a call to the two-argument constructor, so that signature
                     // must keep taking (DrawObject, float) in this order.
@@ -167,8 +167,7 @@ namespace AnalogClock
                     if (!(ctor1 is null))
                     {
                         DrawingObject dObj = (DrawingObject)value;
-                        object[] objectValue = new object[] { dObj.DrawObject, dObj.PenWidth };
-                        return new InstanceDescriptor(ctor1, objectValue);
+                        return new InstanceDescriptor(ctor1, new object[] { dObj.DrawObject, dObj.PenWidth });
                     }
                 }
 

@@ -88,7 +88,7 @@ namespace AnalogClock
     /// <summary>
     /// A enum indicating center's style.
     /// </summary>
-    public enum CenterStyle : int
+    public enum CenterStyle
     {
         Regular = 0,
         Octagon = 1

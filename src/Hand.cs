@@ -298,8 +298,7 @@ namespace AnalogClock
             {
                 // The pivot is the clock's centre shifted half a pixel; for example a radius of
                 // 100 puts it at (99.5, 99.5).
-                var p = new PointF(_clockRadius - 0.5f, _clockRadius - 0.5f);
-                return p;
+                return new PointF(_clockRadius - 0.5f, _clockRadius - 0.5f);
             }
         }
 

@@ -208,8 +208,7 @@ namespace AnalogClock
             {
                 // The pivot sits half a pixel inside a square of side twice the radius. With a
                 // radius of 100, the pivot is (99.5, 99.5).
-                PointF point = new PointF(_clockRadius - 0.5f, _clockRadius - 0.5f);
-                return point;
+                return new PointF(_clockRadius - 0.5f, _clockRadius - 0.5f);
             } }
         /// <summary>
         /// Gets the clock's total radius.
@@ -366,16 +365,14 @@ namespace AnalogClock
                 var symbol = (Symbol)value;
                 if ((destinationType == typeof(InstanceDescriptor)))
                 {
-                    ConstructorInfo ctor = default(ConstructorInfo);
                     Type[] ctorParams = new Type[]
                     { typeof(float), typeof(string), typeof(Font),
                         typeof(Color), typeof(Point), typeof(int), typeof(bool),
                         typeof(bool), typeof(SymbolStyle), typeof(float), typeof(float), typeof(TextRenderingHint) };
                     // The parameter types must match the public custom constructor exactly, in the
                     // same order as the ctorValues below.
-                    ctor = typeof(Symbol)
+                    ConstructorInfo ctor = typeof(Symbol)
                         .GetConstructor(ctorParams);
-                    InstanceDescriptor descriptor = null;
                     if ((ctor != null))
                     {
                         object[] ctorValues = new object[]
@@ -383,10 +380,8 @@ namespace AnalogClock
                             symbol.Upright, symbol.Style, symbol.ClockRadius, symbol.RelativeRadius, symbol.Rendering };
                         // The third argument, true, marks the constructor call as fully describing
                         // the instance.
-                        descriptor = new InstanceDescriptor(ctor, ctorValues, true);
+                        return new InstanceDescriptor(ctor, ctorValues, true);
                     }
-                    if (descriptor != null)
-                    { return descriptor; }
                 }
                 if ((destinationType == typeof(string)))
                 {

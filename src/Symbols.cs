@@ -65,10 +65,9 @@ namespace AnalogClock
             int angleDegree;
             int index = 0;
             do {
-                angleDegree = 90 - (int)(index * 30);
+                angleDegree = 90 - index * 30;
                 if ((angleDegree < 0)) { angleDegree += 360; }
-                Symbol symbol = new Symbol(clockRadius, relativeRadius, angleDegree, (int)index, offset);
-                _items[index] = symbol;
+                _items[index] = new Symbol(clockRadius, relativeRadius, angleDegree, index, offset);
                 index++;
             } while ((index <= 11)); }
         #endregion
