@@ -121,7 +121,7 @@ namespace AnalogClock
             get { return _updateFrequency; }
             set
             {
-                if (value < 1 | value > 1000)
+                if (value < 1 || value > 1000)
                 {
                     throw new ArgumentOutOfRangeException("value", value, "The value should be in the range 1 to 1000.");
                 }

@@ -76,9 +76,7 @@ namespace AnalogClock
             if (obj is DrawingObject)
             {
                 DrawingObject robj = (DrawingObject)obj;
-                // The non-short-circuit & evaluates both comparisons; the result is the same as
-                // &&.
-                return (robj._drawObject == _drawObject) & (robj._penWidth == _penWidth);
+                return (robj._drawObject == _drawObject) && (robj._penWidth == _penWidth);
             }
             return false;
         }

@@ -97,7 +97,7 @@ namespace AnalogClock
             {
                 if (_relativeRadius != value)
                 {
-                    if (value < 0f | value > 1f)
+                    if (value < 0f || value > 1f)
                     {
                         throw new ArgumentOutOfRangeException("value", value, "The value should be in the range 0% to 100%.");
                     }

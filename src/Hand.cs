@@ -162,7 +162,7 @@ namespace AnalogClock
                 if (_relativeRadius != value)
                 {
                     // Accepts 0 to 1 inclusive, which the PercentageConverter shows as 0% to 100%.
-                    if (value < 0f | value > 1f)
+                    if (value < 0f || value > 1f)
                     {
                         throw new ArgumentOutOfRangeException("value", value, "The value should be in the range 0% to 100%.");
                     }
@@ -204,7 +204,7 @@ namespace AnalogClock
             {
                 if (_tailRelativeLength != value)
                 {
-                    if (value < 0f | value > 1f)
+                    if (value < 0f || value > 1f)
                     {
                         throw new ArgumentOutOfRangeException("value", value, "The value should be in the range 0% to 100%.");
                     }

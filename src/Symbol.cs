@@ -109,9 +109,9 @@ namespace AnalogClock
         /// </summary>
         [Category("Layout"), TypeConverter(typeof(PercentageConverter)), Description("Indicates the symbol's relative radius(from the center point to the symbol) that is directly proportional to the clock's radius."), DefaultValue(0.82f), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public float RelativeRadius { get { return _relativeRadius; }
-            // Both sides are evaluated because of the non-short-circuit |. The range is checked
-            // only when the value differs, so setting the current value again never throws.
-            set { if (!_relativeRadius.Equals(value)) { if (value < 0f | value > 1f)
+            // The range is checked only when the value differs, so setting the current value again
+            // never throws.
+            set { if (!_relativeRadius.Equals(value)) { if (value < 0f || value > 1f)
                     { throw new ArgumentOutOfRangeException("value", value, "The value should be in the range 0% to 100%."); }
                     _relativeRadius = value; OnPropertyChanged(new PropertyChangedEventArgs("RelativeRadius")); } } }
         /// <summary>
