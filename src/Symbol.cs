@@ -2,10 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Drawing.Drawing2D;
 using System.Drawing;
-using System.Windows.Forms;
 using System.Reflection;
 using System.ComponentModel.Design.Serialization;
-using System.ComponentModel.Design;
 using System.Drawing.Text;
 
 namespace AnalogClock

@@ -1,9 +1,7 @@
 using System;
 using System.ComponentModel;
-using System.Windows.Forms;
 using System.Drawing.Design;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 
 namespace AnalogClock
 {
@@ -89,7 +87,7 @@ namespace AnalogClock
                     // ElementPainting handler does not carry over to the next symbol.
                     var args = new PaintEventArgs(e.Graphics, e.ClipRectangle);
                     {
-                        if ((ElementPainting != null)) { ElementPainting.Invoke(symbol, args); }
+                        ElementPainting?.Invoke(symbol, args);
                         symbol.Paint(args);
                         args.Dispose();
                     }
@@ -101,8 +99,7 @@ namespace AnalogClock
         internal virtual void OnElementPropertyChanged
             (object sender, PropertyChangedEventArgs e)
         {
-            if ( (PropertyChanged != null))
-            { PropertyChanged(sender, e); }
+            PropertyChanged?.Invoke(sender, e);
         }
         #endregion
         #region IDisposable Support

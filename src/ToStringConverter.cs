@@ -1,8 +1,5 @@
 using System;
-using System.ComponentModel.Design.Serialization;
-using System.ComponentModel.Design;
 using System.ComponentModel;
-using System.Drawing.Text;
 
 namespace AnalogClock
 {
