@@ -75,8 +75,8 @@ namespace AnalogClock
         {
             if (obj is DrawingObject)
             {
-                DrawingObject robj = (DrawingObject)obj;
-                return (robj._drawObject == _drawObject) && (robj._penWidth == _penWidth);
+                DrawingObject other = (DrawingObject)obj;
+                return (other._drawObject == _drawObject) && (other._penWidth == _penWidth);
             }
             return false;
         }
@@ -143,17 +143,17 @@ namespace AnalogClock
                     // The separator follows the culture's list separator plus a space, so the text
                     // matches the culture used for the float.
                     string separator = culture.TextInfo.ListSeparator + " ";
-                    TypeConverter converter1 = TypeDescriptor.GetConverter(typeof(DrawObject));
-                    TypeConverter converter2 = TypeDescriptor.GetConverter(typeof(float));
-                    string[] strs = new string[] { converter1.ConvertToString(context, culture, dObj.DrawObject), converter2.ConvertToString(context, culture, dObj.PenWidth) };
+                    TypeConverter drawObjectConverter = TypeDescriptor.GetConverter(typeof(DrawObject));
+                    TypeConverter penWidthConverter = TypeDescriptor.GetConverter(typeof(float));
+                    string[] parts = new string[] { drawObjectConverter.ConvertToString(context, culture, dObj.DrawObject), penWidthConverter.ConvertToString(context, culture, dObj.PenWidth) };
                     // A Brush ignores the pen width, so its text is only the enum name, for
                     // example "Brush"; a Pen gives both parts, such as "Pen, 2" under a culture
                     // whose list separator is a comma.
                     if (dObj.DrawObject == DrawObject.Brush)
                     {
-                        return strs[0];
+                        return parts[0];
                     }
-                    return String.Join(separator, strs);
+                    return String.Join(separator, parts);
 
                     // to InstanceDescriptor
                 }
@@ -161,11 +161,11 @@ namespace AnalogClock
                 {
                     // The designer emits a call to the two-argument constructor, so that signature
                     // must keep taking (DrawObject, float) in this order.
-                    System.Reflection.ConstructorInfo ctor1 = typeof(DrawingObject).GetConstructor(new Type[] { typeof(DrawObject), typeof(float) });
-                    if (!(ctor1 is null))
+                    System.Reflection.ConstructorInfo ctor = typeof(DrawingObject).GetConstructor(new Type[] { typeof(DrawObject), typeof(float) });
+                    if (!(ctor is null))
                     {
                         DrawingObject dObj = (DrawingObject)value;
-                        return new InstanceDescriptor(ctor1, new object[] { dObj.DrawObject, dObj.PenWidth });
+                        return new InstanceDescriptor(ctor, new object[] { dObj.DrawObject, dObj.PenWidth });
                     }
                 }
 
